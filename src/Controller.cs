@@ -85,6 +85,14 @@ public class Controller : MonoBehaviour
 	
 	public static void ChangeOrientation ()
 	{
+		if (Input.deviceOrientation == DeviceOrientation.LandscapeLeft)
+		{
+			Screen.orientation = ScreenOrientation.LandscapeLeft;
+		}
+		else if (Input.deviceOrientation == DeviceOrientation.LandscapeRight)
+		{
+			Screen.orientation = ScreenOrientation.LandscapeRight;
+		}
 	}
 
 	public static Matrix4x4 GuiMatrix()

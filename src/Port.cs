@@ -28,6 +28,8 @@ public class Port : MonoBehaviour {
 		// Collects fake ships from siblings under the same parent, so a port must not be a scene
 		// root.
 		ships = transform.parent.gameObject.GetComponentsInChildren<ShipFake>();
+		createTitle();
+		InvokeRepeating("updateTitle", 0, 0.5f);
 	}
 	
 	void OnDrawGizmos() {

@@ -252,6 +252,7 @@ public class Ship : Target {
 	protected override void Hit (CannonBall ball) {
 		currentAngle += UnityEngine.Random.Range(-5, 5);
 		World.Instance.ThrowGarbages(ball.transform);
+		throwAnyGoods();
 		if (controller) {
 			controller.ShipHited();
 		}

@@ -87,6 +87,8 @@ public class World : MonoBehaviour
 		boomTransform = boom.transform;
 		boomSmokeTransform = boomSmoke.transform;
 		
+		createBattles();
+		
 		if(Game.Effects == false)
 		{
 			// Leaving the player's target makes World's position a horizontal copy of it, with y
