@@ -1,0 +1,85 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests
+{
+	[Fact]
+	public void GeneratorKeepsShipsSailingAndFarShipsGo()
+	{
+		Play.Sail();
+		Host.Run(1);
+		Ship[] traffic = Play.All<Ship>().Where(s => s.GetComponentInChildren<Deactivation>()).ToArray();
+		Assert.True(traffic.Length >= 20);
+		Assert.Contains(traffic, s => s.leader);
+		Vector3[] before = traffic.Select(s => s.transform.position).ToArray();
+		Host.Run(2);
+		Assert.True(traffic.Where((s, i) => (s.transform.position - before[i]).magnitude > 1).Count() > traffic.Length / 2);
+
+		Ship far = traffic.OrderBy(s => s.transform.position.magnitude).First();
+		far.transform.position = new Vector3(2000, 0, 1500);
+		Host.Run(0.1f);
+		Assert.False(far);
+	}
+
+	[Fact]
+	public void AIShipsFollowFightAndAvoidPorts()
+	{
+		Controller controller = Play.Continue(s => s.transform.position = new Vector3(-800, 0, -600));
+		Ship leader = Play.Ship(0, new Vector3(600, 0, 400), 1);
+		Ship follower = Play.Ship(0, new Vector3(580, 0, 380), 1);
+		follower.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
+		follower.leader = leader;
+		leader.Moving();
+		follower.Moving();
+		Ship sailor = Play.Ship(0, new Vector3(70, 0, 0), 1);
+		sailor.transform.rotation = Quaternion.LookRotation(Vector3.right);
+		sailor.Moving();
+		float nearest = 100;
+		for (int i = 0; i < 300; i++) {
+			Host.Frame();
+			nearest = Mathf.Min(nearest, (sailor.transform.position - Play.Port("Port Royal").transform.position).magnitude);
+		}
+		Assert.True(Vector3.Dot(follower.transform.forward, (leader.transform.position - follower.transform.position).normalized) > 0.5f);
+		Assert.True(nearest > 40);
+
+		Ship pirate = Play.Ship(1, controller.ship.transform.position + Vector3.forward * 12, 1);
+		pirate.peace = false;
+		pirate.Moving();
+		string fight = Play.Output(() => Host.Run(15));
+		Assert.Contains("start fight", fight);
+		Assert.Equal(controller.ship, pirate.target);
+		Assert.Contains("sound audioCannon", fight);
+	}
+
+	[Fact]
+	public void MapBattlesAppearStartLapseAndTheUnboundBattleSpawns()
+	{
+		Controller controller = Play.Continue(s => s.levelArmor = 6);
+		Assert.Equal("missions/Pirate Nest", Play.All<PrefabRef>().Single().resourceName);
+		Assert.DoesNotContain(Play.All<BattleMission>(), b => b.title == "Pirate Nest");
+
+		controller.ship.transform.position = new Vector3(300, 0, -400);
+		Host.Run(4);
+		BattleMission nest = Play.All<BattleMission>().Single(b => b.title == "Pirate Nest");
+		Assert.Equal(2, nest.GetComponentsInChildren<Ship>().Length);
+
+		string start = Play.Output(() => {
+			controller.ship.transform.position = new Vector3(300, 0, -320);
+			Host.Run(0.2f);
+		});
+		Assert.Contains("Start mission BattleMission Pirate Nest", start);
+		Assert.All(nest.GetComponentsInChildren<Ship>(), s => Assert.False(s.peace));
+
+		controller.ship.transform.position = new Vector3(300, 0, -420);
+		Host.Run(9);
+		Assert.DoesNotContain("Start mission ExploreMission", Play.Output(() => Host.Run(0.5f)));
+		Assert.Contains("Start mission ExploreMission", Play.Output(() => Host.Run(1)));
+		Assert.All(nest.GetComponentsInChildren<Ship>(), s => Assert.True(s.peace));
+
+		controller.ship.transform.position = new Vector3(1500, 0, 0);
+		Host.Run(1);
+		Assert.Contains(Play.All<BattleMission>(), b => b.title == "Unbound Battle");
+		Assert.Null(World.Instance.unboundBattle);
+	}
+}
