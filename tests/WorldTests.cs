@@ -82,4 +82,40 @@ public class WorldTests
 		Assert.Contains(Play.All<BattleMission>(), b => b.title == "Unbound Battle");
 		Assert.Null(World.Instance.unboundBattle);
 	}
+
+	[Fact]
+	public void TheSeasEffects()
+	{
+		Play.Sail();
+		Host.Run(1);
+		Vector3[] ring = Play.Find<FirstBattleMission>().GetComponent<MeshFilter>().mesh.vertices;
+		Assert.Equal(66, ring.Length);
+		Assert.Equal(50, ring[1].magnitude, 3);
+		Assert.Equal(47, ring[0].magnitude, 3);
+
+		MeshFilter foam = Play.All<MeshFilter>().Single(f => f.transform.parent && f.transform.parent.name == "Island");
+		Assert.Equal(14, foam.mesh.vertices.Length);
+		Assert.All(foam.mesh.vertices, v => Assert.Equal(0.02f, v.y, 3));
+		Assert.Equal(new[] { 19f, 26f }, foam.mesh.vertices.Take(2).Select(v => (float)System.Math.Round(new Vector2(v.x, v.z).magnitude)));
+
+		Controller controller = Play.Continue(s => s.transform.position = new Vector3(-800, 0, -600));
+		Host.Run(3);
+		Transform wake = controller.ship.transform.Cast<Transform>().Single(t => t.name == "Trail");
+		Assert.True(wake.GetComponent<MeshFilter>().mesh.vertices.Length > 4 && wake.renderer.enabled);
+
+		Object.Instantiate(World.Instance.cannon.cannonBall, controller.ship.transform.position + Vector3.forward * 30, Quaternion.identity);
+		Host.Run(0.5f);
+		WaterExplosion splash = Play.Find<WaterExplosion>();
+		float scale = splash.transform.localScale.x;
+		Host.Run(1);
+		Assert.Equal(scale + 1, splash.transform.localScale.x, 2);
+		Assert.True(World.Instance.splash.emitted > 0);
+		Host.Run(3);
+		Assert.False(splash);
+
+		Assert.DoesNotContain(Play.All<Transform>(), t => t.name == "marker(Clone)");
+		Play.Ship(0, controller.ship.transform.position + controller.ship.transform.right * 45, 1);
+		Host.Run(2);
+		Assert.Contains(Play.All<Transform>(), t => t.name == "marker(Clone)");
+	}
 }
