@@ -97,7 +97,7 @@ public static class Scenes
 		ship.price = price;
 		ship.availableInFullGame = fullGameOnly;
 		go.AddComponent<ShipAI>();
-		go.AddComponent<SphereCollider>().radius = 2;
+		go.AddComponent<SphereCollider>().radius = 3;
 		Fill(go.AddComponent<Trail>());
 		ship.model = Child(go, "model", Vector3.zero);
 		ship.model.AddComponent<MeshFilter>();

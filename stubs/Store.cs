@@ -6,6 +6,9 @@ using UnityEngine;
 
 [assembly: InternalsVisibleTo("Tests")]
 
+// purchaseFailed is never raised here: the stand-in only cancels
+#pragma warning disable 0067, 0414
+
 public enum GameCenterLeaderboardTimeScope { Today, Week, AllTime }
 
 public static class StoreKitManager
