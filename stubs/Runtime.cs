@@ -164,14 +164,11 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool loop;
-		public bool isPlaying { get; private set; }
-
 		public void Play()
 		{
-			isPlaying = true;
 			Debug.Log("sound " + (clip ? clip.name : "none"));
 		}
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Debug.Log("sound " + (clip ? clip.name : "none")); }
 	}
 
