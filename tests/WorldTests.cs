@@ -81,6 +81,8 @@ public class WorldTests
 		Host.Run(1);
 		Assert.Contains(Play.All<BattleMission>(), b => b.title == "Unbound Battle");
 		Assert.Null(World.Instance.unboundBattle);
+		Host.Run(20);
+		Assert.False(nest);
 	}
 
 	[Fact]
