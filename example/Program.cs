@@ -32,9 +32,12 @@ public static class Program
 			if (words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
 				&& float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
 				Host.Tap(x, y);
-			} else if (!Host.Tap(line.Substring(4).Trim())) {
-				Console.WriteLine("no button " + line.Substring(4).Trim());
-				break;
+			} else {
+				string name = line.Substring(4).Trim();
+				if (!Host.Tap(name)) {
+					Console.WriteLine("no button " + name);
+					break;
+				}
 			}
 			Host.Frame();
 			break;

@@ -15,12 +15,6 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			Engine.Unload(true);
-			Engine.objects.Clear();
-			Engine.behaviours.Clear();
-			Engine.colliders.Clear();
-			Engine.renderers.Clear();
-			Engine.coroutines.Clear();
-			Engine.invokes.Clear();
 			Engine.later.Clear();
 			Engine.touching.Clear();
 			Engine.pendingLevel = null;
@@ -45,16 +39,12 @@ namespace UnityEngine
 		/// <summary>Marks an object and its children as an asset outside the scene.</summary>
 		public static T Prefab<T>(T obj) where T : Object
 		{
-			Mark(obj as GameObject ?? (obj as Component).gameObject);
-			return obj;
-		}
-
-		static void Mark(GameObject go)
-		{
-			go.prefab = true;
-			foreach (Transform t in go.transform.children) {
-				Mark(t.gameObject);
+			List<GameObject> tree = new List<GameObject>();
+			Engine.Tree(obj as GameObject ?? (obj as Component).gameObject, tree);
+			foreach (GameObject go in tree) {
+				go.prefab = true;
 			}
+			return obj;
 		}
 
 		/// <summary>Registers an asset under a path for Resources.Load; it outlasts every scene.</summary>
@@ -83,11 +73,6 @@ namespace UnityEngine
 
 		/// <summary>Loads a scene now, by index or by name.</summary>
 		public static void LoadLevel(object level)
-		{
-			LoadLevelNow(level);
-		}
-
-		internal static void LoadLevelNow(object level)
 		{
 			Tuple<int, string, Action> scene = scenes.First(s => level.Equals(s.Item1) || level.Equals(s.Item2));
 			Engine.Unload(false);
