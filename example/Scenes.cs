@@ -171,7 +171,7 @@ public static class Scenes
 		controller.missionStartBattle = first;
 		controller.missionExplore = Prefab<ExploreMission>("Explore");
 
-		new GameObject("Generator").AddComponent<Generator>().ships = ships;
+		world.gameObject.AddComponent<Generator>().ships = ships;
 
 		MakeHarbour("Port Royal", new Vector3(150, 0, 0), ships[0], ships[1], ships[2]);
 		MakeHarbour("Tortuga", new Vector3(-500, 0, 350), ships[1], ships[3]);

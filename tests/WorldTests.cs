@@ -5,21 +5,23 @@ using Xunit;
 public class WorldTests
 {
 	[Fact]
-	public void GeneratorKeepsShipsSailingAndFarShipsGo()
+	public void GeneratorKeepsShipsSailingAroundThePlayerAndFarShipsGo()
 	{
-		Play.Sail();
-		Host.Run(1);
+		Controller controller = Play.Continue(s => s.transform.position = new Vector3(-240, 0, -740));
+		Host.Run(2);
 		Ship[] traffic = Play.All<Ship>().Where(s => s.GetComponentInChildren<Deactivation>()).ToArray();
 		Assert.True(traffic.Length >= 20);
 		Assert.Contains(traffic, s => s.leader);
+		Assert.All(traffic, s => Assert.True((s.transform.position - controller.ship.transform.position).magnitude < World.RADIUS));
 		Vector3[] before = traffic.Select(s => s.transform.position).ToArray();
 		Host.Run(2);
 		Assert.True(traffic.Where((s, i) => (s.transform.position - before[i]).magnitude > 1).Count() > traffic.Length / 2);
 
-		Ship far = traffic.OrderBy(s => s.transform.position.magnitude).First();
-		far.transform.position = new Vector3(2000, 0, 1500);
-		Host.Run(0.1f);
-		Assert.False(far);
+		controller.ship.transform.position = new Vector3(500, 0, -740);
+		string output = Play.Output(() => Host.Run(25));
+		Assert.Contains("Deactivate", output);
+		Assert.All(traffic, s => Assert.False(s));
+		Assert.Contains(Play.All<Ship>(), s => s.GetComponentInChildren<Deactivation>() && (s.transform.position - controller.ship.transform.position).magnitude < World.RADIUS);
 	}
 
 	[Fact]
