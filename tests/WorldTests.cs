@@ -88,6 +88,29 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void LosingTheShipInAMapBattleWaitsForYes()
+	{
+		Controller controller = Play.Continue(s => s.levelArmor = 6);
+		controller.ship.transform.position = new Vector3(300, 0, -400);
+		Host.Run(4);
+		BattleMission nest = Play.All<BattleMission>().Single(b => b.title == "Pirate Nest");
+		controller.ship.transform.position = new Vector3(300, 0, -320);
+		Host.Run(0.2f);
+
+		string waiting = Play.Output(() => {
+			Play.Shoot(controller.ship, 1e6f, nest.GetComponentInChildren<Ship>());
+			Host.Run(15);
+		});
+		Assert.True(Play.Drawn("You died..."));
+		Assert.DoesNotContain("Start mission", waiting);
+		Assert.DoesNotContain("Exception", waiting);
+		Play.Tap("textureYes");
+		Host.Run(0.2f);
+		Assert.False(controller);
+		Assert.True(Play.Find<Controller>().ship);
+	}
+
+	[Fact]
 	public void TheSeasEffects()
 	{
 		Play.Sail();
