@@ -222,7 +222,7 @@ public class Controller : MonoBehaviour
 	
 	public void SetMission(Mission newMission)
 	{
-		if (mission)
+		if (mission && mission != newMission)
 		{
 			mission.OnMissionExit();
 		}

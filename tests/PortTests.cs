@@ -20,6 +20,7 @@ public class PortTests
 		string output = Play.Output(() => Play.EnterPort(controller, "Tortuga"));
 		Host.Run(3);
 		Assert.False(title.gameObject.active);
+		Assert.Null(Play.Find<ExploreMission>());
 		Assert.NotNull(Play.Find<ControllerPort>());
 		Assert.True(Play.Drawn("Tortuga") && Play.Drawn("textureMarket") && Play.Drawn("textureShipyard"));
 		Assert.StartsWith("Tortuga ", Game.GetSlotTitle(1));
@@ -28,6 +29,7 @@ public class PortTests
 		Play.Tap("textureSetSail");
 		Host.Frame();
 		Assert.NotNull(Play.Find<ControllerSail>());
+		Assert.NotNull(Play.Find<ExploreMission>());
 	}
 
 	[Fact]

@@ -70,6 +70,22 @@ public class SailTests
 	}
 
 	[Fact]
+	public void LosingTheShipWhileExploringWaitsForYesThenLoadsTheSave()
+	{
+		Controller controller = Play.Continue(s => s.money = 4321);
+		controller.ship.money = 50;
+		Host.Run(1);
+		Play.Shoot(controller.ship, 1e6f, Play.Ship(1, controller.ship.transform.position + Vector3.forward * 20, 1));
+		Host.Run(1);
+		Assert.True(controller);
+		Assert.True(Play.Drawn("You died..."));
+		Play.Tap("textureYes");
+		Host.Run(0.2f);
+		Assert.False(controller);
+		Assert.Equal(4321, Play.Find<Controller>().ship.money);
+	}
+
+	[Fact]
 	public void SailingTurnsWithTiltDrawsTheHudSpeedsUpTimeAndQuits()
 	{
 		Controller controller = Play.Sail();

@@ -71,6 +71,7 @@ public class WorldTests
 			Host.Run(0.2f);
 		});
 		Assert.Contains("Start mission BattleMission Pirate Nest", start);
+		Assert.Null(Play.Find<ExploreMission>());
 		Assert.All(nest.GetComponentsInChildren<Ship>(), s => Assert.False(s.peace));
 
 		controller.ship.transform.position = new Vector3(300, 0, -420);
