@@ -98,7 +98,7 @@ public class CameraOperator : MonoBehaviour {
 					// Forward faces the screen centre and up points toward the camera.
 					markers[i].rotation = Quaternion.LookRotation(cornerWorldPoint - wP, wP2);
 					if (!markers[i].gameObject.active) {
-						markers[i].position = markersPositions[i];
+						markers[i].localPosition = markersPositions[i];
 						markers[i].gameObject.SetActiveRecursively(true);
 					}
 					continue;

@@ -61,7 +61,7 @@ public class ControllerMarket : MonoBehaviour {
 		float price0 = index*30 + 30;
 		float delta = price0 * 0.4f;
 		
-		float nblv = (pos.x + pos.y)/800;
+		float nblv = (pos.x + pos.z)/800;
 		// The phase drifts with position and slowly with time, and the index offset keeps goods
 		// out of step.
 		float r = Mathf.Sin(nblv + time/300 + index);

@@ -36,6 +36,9 @@ public static class GUIHelper
 	{
 		var x = Mathf.Abs (v.x / maxX);
 		var y = Mathf.Abs (v.y / maxY);
+		if (x <= 1 && y <= 1) {
+			return v;
+		}
 		if (Mathf.Abs (x) > Mathf.Abs (y)) {
 			return v / x;
 		} else {

@@ -107,6 +107,9 @@ public class Game : MonoBehaviour
 			if (value) {
 				PlayerPrefs.SetInt ("Music", 0);
 				Instance.audio.volume = 1;
+				if (!Instance.audio.isPlaying) {
+					Instance.audio.Play ();
+				}
 			} else {
 				PlayerPrefs.SetInt ("Music", 1);
 				Instance.audio.volume = 0;
@@ -134,7 +137,7 @@ public class Game : MonoBehaviour
 	}
 	public void PlayApplause ()
 	{
-		AudioSource.PlayClipAtPoint (audioApplause, Vector3.zero);
+		PlayClipAtPoint (audioApplause, Vector3.zero);
 	}
 	
 	public void PlayMusic (AudioClip clip)
@@ -142,7 +145,7 @@ public class Game : MonoBehaviour
 		if (Music) {
 			if (audio.clip != clip) {
 				StopCoroutine ("switchMusic");
-				StartCoroutine (switchMusic (clip));
+				StartCoroutine ("switchMusic", clip);
 			}
 		} else {
 			audio.Stop ();

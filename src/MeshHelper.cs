@@ -39,7 +39,7 @@ public class MeshHelper {
 			// Vertices at the same position merge into one, and the last one's normal is kept.
 			dict[vertex.pos] = vertex;
 		}
-		for (int i = 0; i < mesh.triangles.Length - 3; i += 3) {
+		for (int i = 0; i < mesh.triangles.Length; i += 3) {
 			links(dict, mesh.triangles[i    ], mesh.triangles[i + 1]);
 			links(dict, mesh.triangles[i + 1], mesh.triangles[i + 2]);
 			links(dict, mesh.triangles[i    ], mesh.triangles[i + 2]);

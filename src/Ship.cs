@@ -63,13 +63,14 @@ public class Ship : Target {
 		modelTransform.parent = myTransform;
 		modelTransform.localPosition = Vector3.zero;
 		modelTransform.localRotation = Quaternion.identity;
-		RenderedListener.Add(modelTransform, this);
 		// A copy flipped on Y acts as a reflection; its roll is mirrored in Update.
 		GameObject mirrorObject = (GameObject)GameObject.Instantiate(model);
 		mirrorTransform = mirrorObject.transform;
 		mirrorTransform.parent = modelTransform.parent;
 		mirrorTransform.localPosition = modelTransform.localPosition;
 		mirrorTransform.localScale = Vector3.Scale(mirrorTransform.localScale, new Vector3(1, -1, 1));
+		// Added after the copy, so only the hull reports visibility.
+		RenderedListener.Add(modelTransform, this);
 	}
 	
 	void OnBecameVisible() {

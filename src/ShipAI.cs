@@ -209,7 +209,7 @@ public class ShipAI : MonoBehaviour
 						Vector3 dir = Mathf.Sign(ship.turnSpeed) * myTransform.right - myTransform.forward * 5;
 						do
 						{
-							ship.turnSpeed = calculateTurnSpeed(myTransform.forward, dir);
+							ship.turnSpeed = calculateTurnSpeed(Vector3.forward, myTransform.InverseTransformDirection(dir));
 
 							checkFire();
 							

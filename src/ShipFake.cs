@@ -26,8 +26,6 @@ public class ShipFake: MonoBehaviour
 		modelTransform.localPosition = Vector3.zero;
 		modelTransform.localRotation = Quaternion.identity;
 		
-		RenderedListener.Add(modelTransform, this);
-
         // create mirror
         GameObject mirror = (GameObject)Instantiate(model);
 		mirrorTransform = mirror.transform;
@@ -35,6 +33,8 @@ public class ShipFake: MonoBehaviour
 		mirrorTransform.position = modelTransform.position;
 		// A negative Y scale mirrors the copy across the water plane.
 		mirrorTransform.localScale = Vector3.Scale(mirrorTransform.localScale, new Vector3(1, -1, 1));
+		// Added after the copy, so only the hull reports visibility.
+		RenderedListener.Add(modelTransform, this);
 		
 		gameObject.name = "Ship " + shipSource.title + "(FAKE)";
 	}

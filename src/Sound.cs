@@ -54,6 +54,7 @@ public class Sound : MonoBehaviour
 		
 		audioSource = gameObject.AddComponent <AudioSource>();
 		audioSource.clip = clip;
+		audioSource.loop = true;
 		if (MusicEnabled) {
 			audioSource.Play ();
 		}

@@ -116,7 +116,10 @@ public class Trail : MonoBehaviour {
 		}
 		if (size < 2) {
 			trailObj.renderer.enabled = false;
-			return;
+			// With emission off, a lone head falls through to the cleanup below.
+			if (emit || start == null) {
+				return;
+			}
 		} else {
 			trailObj.renderer.enabled = true;
 		}

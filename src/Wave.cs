@@ -98,7 +98,7 @@ public class Wave : MonoBehaviour {
 		dictNodesByNormal.Clear();
 
 		//links
-		for (int i = 0; i < triangles.Length - 3; i += 3) {
+		for (int i = 0; i < triangles.Length; i += 3) {
 			links(nodes, triangles[i    ], triangles[i + 1]);
 			links(nodes, triangles[i + 1], triangles[i + 2]);
 			links(nodes, triangles[i    ], triangles[i + 2]);

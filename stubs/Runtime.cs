@@ -164,11 +164,13 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool loop;
+		public bool isPlaying;
 		public void Play()
 		{
+			isPlaying = true;
 			Debug.Log("sound " + (clip ? clip.name : "none"));
 		}
-		public void Stop() { }
+		public void Stop() { isPlaying = false; }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Debug.Log("sound " + (clip ? clip.name : "none")); }
 	}
 

@@ -107,6 +107,7 @@ public class MenuTests
 		sound.MusicEnabled = true;
 		Assert.Contains("sound theme", Play.Output(() => sound.PlayBackgroundMusic(clip)));
 		AudioSource music = Play.All<AudioSource>().First(a => a.clip == clip);
+		Assert.True(music.loop);
 		Host.Run(0.5f);
 		Assert.InRange(music.volume, 0.3f, 0.7f);
 		Host.Run(1);

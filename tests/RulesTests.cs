@@ -159,7 +159,7 @@ public class RulesTests
 		Mesh mesh = new Mesh();
 		mesh.vertices = new[] { Vector3.zero, Vector3.right, Vector3.up, Vector3.zero, Vector3.up, Vector3.forward };
 		mesh.normals = new[] { Vector3.up, Vector3.up, Vector3.up, Vector3.right, Vector3.right, Vector3.right };
-		mesh.triangles = new[] { 0, 1, 2, 3, 4, 5, 0, 0, 0 };
+		mesh.triangles = new[] { 0, 1, 2, 3, 4, 5 };
 		MeshHelper.Vertex[] vertices = new MeshHelper(mesh).GetVertices();
 		Assert.Equal(4, vertices.Length);
 		MeshHelper.Vertex origin = vertices.Single(v => v.pos == Vector3.zero);
