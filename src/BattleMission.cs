@@ -24,7 +24,7 @@ public class BattleMission : Mission {
 		coll = gameObject.AddComponent<SphereCollider>();
 		coll.isTrigger = true;
 		coll.radius = battleRadius;
-		gameObject.layer = 10;
+		gameObject.layer = World.PORT_LAYER;
 		StartCoroutine(updateBattle());
 	}
 	

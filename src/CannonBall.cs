@@ -10,7 +10,7 @@ public class CannonBall : MonoBehaviour
 	/// Colliders on layers 4, 9 and 12 can be hit. Layer 12 is the ball layer, so a ball can also
 	/// hit another ball.
 	/// </summary>
-	const int TARGET_MASK = (1 << 4) | (1 << 9) | (1 << 12);
+	const int TARGET_MASK = (1 << World.WATER_LAYER) | (1 << World.TARGET_LAYER) | (1 << BALL_LAYER);
 	
 	public float damage = 5f;
 	public Collider self;

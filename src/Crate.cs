@@ -13,7 +13,7 @@ public class Crate : MonoBehaviour
 	void Start ()
 	{
 		useGUILayout = false;
-		gameObject.layer = 10;        
+		gameObject.layer = World.PORT_LAYER;        
 	}
 		
 		
@@ -72,7 +72,7 @@ public class Crate : MonoBehaviour
 				coll.isTrigger = true;
 				coll.radius = 8;
 			}
-			gameObject.layer = 10;
+			gameObject.layer = World.PORT_LAYER;
 		} else {
 			gameObject.layer = 15;
 		}

@@ -13,14 +13,14 @@ public class Port : MonoBehaviour {
 	
 	void Start () {
 		useGUILayout = false;
-		gameObject.layer = 10;
+		gameObject.layer = World.PORT_LAYER;
 		gameObject.isStatic = true;
 		// The separate child holds the RestrictArea trigger; the Port's own trigger collider must
 		// come from the scene.
 		GameObject trigger = new GameObject();
 		trigger.transform.parent = transform;
 		trigger.transform.localPosition = Vector3.zero;
-		trigger.layer = 10;
+		trigger.layer = World.PORT_LAYER;
 		SphereCollider coll = trigger.AddComponent<SphereCollider>();
 		coll.radius = 60;
 		coll.isTrigger = true;

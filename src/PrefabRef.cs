@@ -14,7 +14,7 @@ public class PrefabRef : MonoBehaviour {
 
 		coll = gameObject.AddComponent<SphereCollider>();
 		coll.isTrigger = true;
-		gameObject.layer = 13;
+		gameObject.layer = World.REFERENCE_LAYER;
 
 		gameObject.isStatic = true;
 	}

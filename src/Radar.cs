@@ -23,7 +23,7 @@ public class Radar : MonoBehaviour {
 		coll = gameObject.AddComponent<SphereCollider>();
 		coll.isTrigger = true;
 		coll.radius = radius;
-		gameObject.layer = 10;
+		gameObject.layer = World.PORT_LAYER;
 		// Destroyed targets never raise OnTriggerExit, so dead entries are pruned every 5 seconds.
 		InvokeRepeating("cleanupTargets", 5, 5);
 	}

@@ -7,7 +7,7 @@ public class RestrictArea : MonoBehaviour {
 	private Transform trans;
 	
 	void Start () {
-		gameObject.layer = 10;
+		gameObject.layer = World.PORT_LAYER;
 		useGUILayout = false;
 		trans = transform;
 	}

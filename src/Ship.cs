@@ -87,15 +87,15 @@ public class Ship : Target {
 		} else {
 			fireTime = 0;
 		}
-		// Layers 8 and 9 are treated as shore for the forward raycast.
-		const int waterMask = 1<<8 | 1<<9;
+		// Islands and targets are treated as shore for the forward raycast.
+		const int shoreMask = 1<<World.ISLAND_LAYER | 1<<World.TARGET_LAYER;
 		
 		Vector3 move = myTransform.forward * currentSpeed * Time.deltaTime;
 		RaycastHit hit;
 		
 		// Within 3 units of shore, motion is projected along the shoreline to slide instead of
 		// stopping.
-		if (Physics.Raycast(myTransform.position, myTransform.forward, out hit, 3, waterMask)) {
+		if (Physics.Raycast(myTransform.position, myTransform.forward, out hit, 3, shoreMask)) {
 			Vector3 normal = Vector3.Cross(hit.normal, Vector3.up);
 			move = Vector3.Project(move, normal).normalized * move.magnitude;
 			move.y = 0;
