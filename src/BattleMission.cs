@@ -166,7 +166,7 @@ public class BattleMission : Mission {
 	}
 	
 	private int[] randomCargo(int capacity) {
-		var arr = new int[6];
+		var arr = new int[(int)Good.Last];
 		for (int i = 0; i < arr.Length; i ++) {
 			// Range(-3, 3) with ints excludes 3, so value is one of -30..20; non-positive results
 			// leave that slot empty.

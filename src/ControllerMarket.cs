@@ -45,7 +45,7 @@ public class ControllerMarket : MonoBehaviour {
 		}
 	};
 	
-	Res[] goods = new Res[6];
+	Res[] goods = new Res[(int)Good.Last];
 
 	public static string GetGoodName(Good good) {
 		return System.Enum.GetName(typeof(Good), good);
@@ -176,10 +176,10 @@ public class ControllerMarket : MonoBehaviour {
 		
 		Vector3 pos = ship.transform.position;
 		
-		for (int i = 0; i < 6; i++) {
+		for (int i = 0; i < goods.Length; i++) {
 			Res res = new Res();
 			// Assumes Good values 0 to 5 match ship.cargo slots and textureGoods entries.
-			Good good = (Good)(int)System.Enum.ToObject (typeof(Good), i);
+			Good good = (Good)i;
 			res.good = good;
 			res.price = GetGoodPrice(good, pos);
 			res.name = GetGoodName(good);

@@ -95,7 +95,7 @@ public class Generator : MonoBehaviour {
 	}
 
 	int[] randomCargo(int capacity) {
-		int[] result = new int[6];
+		int[] result = new int[(int)Good.Last];
 		for (int i=0; i<result.Length; i++) {
 			// Yields -3..2 times 10, so only 10 or 20 is kept; capacity may end below zero.
 			int amount = Random.Range(-3, 3) * ROUTE_LENGTH;

@@ -13,7 +13,7 @@ public class RenderedListener : MonoBehaviour
 	{
 		// When no renderer is found, nothing is added and the target never receives visibility
 		// events.
-		Renderer r= (Renderer)component.GetComponentInChildren<Renderer>();
+		Renderer r= component.GetComponentInChildren<Renderer>();
 		if(r != null)
 		{
 			RenderedListener rl = r.gameObject.AddComponent<RenderedListener>();

@@ -13,7 +13,7 @@ public class Ship : Target {
 	public float cannonStep = 0.5f;
 	
 	public int cargoCapacity = 100;
-	public int[] cargo = new int[6];
+	public int[] cargo = new int[(int)Good.Last];
 	
 	public Ship leader;
 	
@@ -181,16 +181,16 @@ public class Ship : Target {
 	}
 	
 	public float GetBallSpeed() {
-		return (5+(float)levelCannon*0.3f);
+		return (BALL_SPEED+levelCannon*0.3f);
 	}
 	
 	public float GetBallDamage() {
-		return cannonDamage+(float)levelCannon*0.8f;
+		return cannonDamage+levelCannon*0.8f;
 	}
 
 	public float GetCannonTime() {
 		// Level 10 gives a 2.5 second reload; levels of 35 and above give zero or negative time.
-		return FIRE_TIME - (float)levelCannon*0.1f;
+		return FIRE_TIME - levelCannon*0.1f;
 	} 
 	
 	public float GetSpeed() {
@@ -276,7 +276,7 @@ public class Ship : Target {
 	
 	void throwAnyGoods() {
 		for (int i = 0; i < cargo.Length; i ++) {
-			Good good = (Good)System.Enum.ToObject(typeof(Good), i);
+			Good good = (Good)i;
 			// Drops at most one crate of 10, with a 1 in 7 chance per good checked.
 			if (cargo[i] >= 10 && UnityEngine.Random.Range(0, 7) == 1) {
 				World.Instance.ThrowCrate(myTransform, good, 10);
@@ -288,7 +288,7 @@ public class Ship : Target {
 	
 	void throwAllGoods() {
 		for (int i = 0; i < cargo.Length; i ++) {
-			Good good = (Good)System.Enum.ToObject(typeof(Good), i);
+			Good good = (Good)i;
 			if (cargo[i] > 0) {
 				World.Instance.ThrowCrate(myTransform, good, cargo[i]);
 				cargo[i] = 0;
