@@ -24,9 +24,9 @@ public class FirstBattleMission : BattleMission {
 		base.Update();
 		if (ship) {
 			Vector3 diff = shipTransform.position - mytransform.position;
-			// Keeps the player inside the battle ring; 50 matches battleRadius.
+			// Keeps the player inside the battle ring.
 			if (diff.sqrMagnitude > battleRadius * battleRadius) {
-				shipTransform.position = mytransform.position + diff.normalized * 50;
+				shipTransform.position = mytransform.position + diff.normalized * battleRadius;
 			}
 		}
 	}

@@ -87,7 +87,7 @@ public class Generator : MonoBehaviour {
 			Vector3 v = center + Random.insideUnitSphere * radius;
 			v.y = 0;
 			// Consecutive points stay 100 apart, so radius must exceed 50 or this never ends.
-			if (i>0 && (result[i-1]-v).sqrMagnitude < 100 * 100) continue;
+			if (i>0 && (result[i-1]-v).sqrMagnitude < ROUTE_MIN_LINE * ROUTE_MIN_LINE) continue;
 			result[i] = v;
 			i++;
 		}
@@ -98,7 +98,7 @@ public class Generator : MonoBehaviour {
 		int[] result = new int[(int)Good.Last];
 		for (int i=0; i<result.Length; i++) {
 			// Yields -3..2 times 10, so only 10 or 20 is kept; capacity may end below zero.
-			int amount = Random.Range(-3, 3) * ROUTE_LENGTH;
+			int amount = Random.Range(-3, 3) * 10;
 			if (amount > 0) {
 				result[i] = amount;
 				capacity -= amount;
@@ -109,7 +109,7 @@ public class Generator : MonoBehaviour {
 	}
 
 	public void CreateCaravan(Transform trans, int count, bool inside) {
-		bool peace = Random.Range(0, ROUTE_LENGTH) != 2;
+		bool peace = Random.Range(0, 10) != 2;
 		float angle = Random.Range(0, 2 * Mathf.PI);
 		float radius = RADIUS;
 		if (inside) radius = Random.Range(ROUTE_MIN_LINE, RADIUS);

@@ -6,10 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Radar : MonoBehaviour {
 	const float radius = 50;
-	/// <summary>
-	/// Must equal radius squared (50 * 50).
-	/// </summary>
-	const float sqrRadius = 2500;
+	const float sqrRadius = radius * radius;
 	
 	Target me;
 	Transform myTransform;

@@ -84,12 +84,11 @@ public class Trail : MonoBehaviour {
 			}
 
 			bool layer = false;
-			// This is a squared distance, so 0.25 and 4 are 0.5 and 2 squared. It is measured to
-			// the last fixed point, so the head slides along until it is over 0.5 away and turned
-			// over 12°, or over 2 away.
+			// Measured to the last fixed point, so the head slides along until it is over 0.5 away
+			// and turned over 12°, or over 2 away.
 			float d = (start.next.position - myTransform.position).sqrMagnitude;
-			if (d > 0.25f/*minVertexDistance*/) {
-				if (d > 4f/*maxVertexDistance*/) {
+			if (d > minVertexDistance * minVertexDistance) {
+				if (d > maxVertexDistance * maxVertexDistance) {
 					layer = true;
 				} else if (Vector3.Angle(myTransform.right, start.right) > maxAngle) {
 					layer = true;
