@@ -133,9 +133,9 @@ public class BattleMission : Mission {
 	}
 	
 	List<Vector3> routeAroundPoint(Vector3 point, float radius) {
-		int num = 10;
-		var arr = new List<Vector3>(num);
-		for (int i = 0; i < num; i ++) {
+		int pointCount = 10;
+		var arr = new List<Vector3>(pointCount);
+		for (int i = 0; i < pointCount; i ++) {
 			// Angle only spans 0 to PI, so route points lie on one half of the circle.
 			float angle = UnityEngine.Random.Range(0,Mathf.PI);
 			Vector3 pointOnCircle = new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle))*radius+point;

@@ -27,7 +27,7 @@ public class Circle : MonoBehaviour {
 		List<Color> colors = new List<Color>(50);
 
 		float fi = 2*Mathf.PI;
-		float deg = 0;
+		float u = 0;
 		// Steps from 2π down by π/10. The -0.01 margin still takes the step near 0 despite float
 		// drift, giving 21 steps.
 		while (fi > -0.01f) {
@@ -35,18 +35,18 @@ public class Circle : MonoBehaviour {
 			float z = Mathf.Cos(fi);
 			// u follows arc length times 0.2, so a radius of 100 spans about 126 texture repeats
 			// around the ring.
-			deg = -0.2f*fi*radius;
+			u = -0.2f*fi*radius;
 			vertices.Add(new Vector3(x, 0, z)*(radius - width/2));
-			uvs.Add(new Vector2(deg, 0));
+			uvs.Add(new Vector2(u, 0));
 			colors.Add(Color.clear);
 
 			vertices.Add(new Vector3(x, 0, z)*radius);
 			// v runs 0, width/4, width/2 across the band, so width 3 gives 0, 0.75 and 1.5.
-			uvs.Add(new Vector2(deg, width*0.25f));
+			uvs.Add(new Vector2(u, width*0.25f));
 			colors.Add(Color.white);
 
 			vertices.Add(new Vector3(x, 0, z)*(radius + width/2));
-			uvs.Add(new Vector2(deg, width*0.5f));
+			uvs.Add(new Vector2(u, width*0.5f));
 			colors.Add(Color.clear);
 
 			fi -= Mathf.PI/10;

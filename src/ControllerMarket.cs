@@ -61,10 +61,10 @@ public class ControllerMarket : MonoBehaviour {
 		float price0 = index*30 + 30;
 		float delta = price0 * 0.4f;
 		
-		float nblv = (pos.x + pos.z)/800;
+		float placePhase = (pos.x + pos.z)/800;
 		// The phase drifts with position and slowly with time, and the index offset keeps goods
 		// out of step.
-		float r = Mathf.Sin(nblv + time/300 + index);
+		float r = Mathf.Sin(placePhase + time/300 + index);
 		
 		float price = price0 + delta * r;
 		// Rounds up to a multiple of 10, e.g. 47.3 becomes 50.

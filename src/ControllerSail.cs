@@ -34,7 +34,7 @@ public class ControllerSail : MonoBehaviour {
 	/// <summary>
 	/// Seconds of combat view left; it goes negative out of combat and picks the world speed.
 	/// </summary>
-	float timeLuft;
+	float timeLeft;
 	int guiState = 0;
 	
 	Vector3 forward = Vector3.zero;
@@ -208,25 +208,25 @@ public class ControllerSail : MonoBehaviour {
 			
 			// Enemies in view keep this at 4, or 10 within firing range; it only falls when none
 			// are seen.
-			timeLuft = 4;
+			timeLeft = 4;
 			
 			if (ship.radar.HasOpponentOnStrikeDistance(ship.GetBallRange())) {
-				timeLuft = 10;
+				timeLeft = 10;
 			}
 			
 		} else {
-			timeLuft -= Time.deltaTime;
+			timeLeft -= Time.deltaTime;
 		}
 
 		// Above 5 normal speed; then 2, 3 and 4 times as calm time grows, reaching 4 after 5
 		// seconds past zero.
-		if (timeLuft > 5) {
+		if (timeLeft > 5) {
 			World.timeScale = 1;
 		}
-		else if (timeLuft > 0) {
+		else if (timeLeft > 0) {
 			World.timeScale = 2;
 		}
-		else if (timeLuft > -5) {
+		else if (timeLeft > -5) {
 			World.timeScale = 3;
 		}
 		else {
@@ -234,7 +234,7 @@ public class ControllerSail : MonoBehaviour {
 		}
 		
 		
-		if (timeLuft > 0) {
+		if (timeLeft > 0) {
 			// Distance is refreshed every 30 frames to save radar scans.
 			if(Time.frameCount % 30 == 0) {
 				calculateCameraDistance();

@@ -151,9 +151,9 @@ public class Trail : MonoBehaviour {
 
 			// u comes from the stored path, so the texture stays on the water instead of moving
 			// with the ship, at one repeat every 4 units.
-			float ii = p.path*0.25f;
-			uvs[i * 2 + 0] = new Vector2(ii, 0);
-			uvs[i * 2 + 1] = new Vector2(ii, 1);
+			float u = p.path*0.25f;
+			uvs[i * 2 + 0] = new Vector2(u, 0);
+			uvs[i * 2 + 1] = new Vector2(u, 1);
 			if (i > 0) {
 				int t = (i - 1)*6;
 				int j = i*2;

@@ -60,7 +60,7 @@ public class Wave : MonoBehaviour {
 	}
 
 	void Update () {
-		createMeshObject2();
+		createMeshObject();
 		Destroy(this);
 	}
 
@@ -79,23 +79,23 @@ public class Wave : MonoBehaviour {
 		int[] triangles = mesh.triangles;
 		// Keyed by position, so vertices split for normals share one node and the graph stays
 		// connected. The first normal is kept.
-		Dictionary<Vector3, Node> dictNodesByNormal = new Dictionary<Vector3, Node>();
+		Dictionary<Vector3, Node> nodesByPosition = new Dictionary<Vector3, Node>();
 
       	// build nodes for meshs
 		for (int i = 0; i < vertices.Length; i++) {
 			// Only vertices below y 0 get nodes, and links() skips any pair with a missing node.
 			if (vertices[i].y < 0) {
 				Node node = null;
-				if (!dictNodesByNormal.TryGetValue(vertices[i], out node)) {
+				if (!nodesByPosition.TryGetValue(vertices[i], out node)) {
 					node = new Node();
 					node.pos    = vertices[i];
 					node.normal = mesh.normals[i];
-					dictNodesByNormal[node.pos] = node;
+					nodesByPosition[node.pos] = node;
 				}
 				nodes[i] = node;
 			}
 		}
-		dictNodesByNormal.Clear();
+		nodesByPosition.Clear();
 
 		//links
 		for (int i = 0; i < triangles.Length; i += 3) {
@@ -138,7 +138,7 @@ public class Wave : MonoBehaviour {
 		return contour.ToArray();
 	}
 
-	void createMeshObject2() {
+	void createMeshObject() {
 		MeshFilter mf = gameObject.GetComponent<MeshFilter>();
 		if (mf) {
 			Mesh originalMesh = mf.mesh;
@@ -158,7 +158,7 @@ public class Wave : MonoBehaviour {
 			List<Color> colors = new List<Color>(100);
 
 			Node[] contour = getContour(getNodes(originalMesh));
-			float ii = 0;
+			float u = 0;
 
 			for (int i = 0; i < contour.Length; i++) {
 				Node node = contour[i];
@@ -169,10 +169,10 @@ public class Wave : MonoBehaviour {
 				Vector3 normal = node.normal;normal.y = 0;normal.Normalize();
 				if (i > 0) {
 					// u drops 0.2 per unit of outline, giving one texture repeat every 5 units.
-					ii -= (n - contour[i - 1].pos).magnitude*0.2f;
+					u -= (n - contour[i - 1].pos).magnitude*0.2f;
 				}
-				vertices.Add(n - normal); uvs.Add(new Vector2(ii, 0)); colors.Add(Color.white);
-				vertices.Add(n + normal*6); uvs.Add(new Vector2(ii, 3)); colors.Add(Color.clear);
+				vertices.Add(n - normal); uvs.Add(new Vector2(u, 0)); colors.Add(Color.white);
+				vertices.Add(n + normal*6); uvs.Add(new Vector2(u, 3)); colors.Add(Color.clear);
 			}
 			int[] triangles = new int[vertices.Count*6];
 			// Each step joins pair (i-2, i-1) to pair (i, i+1) with two triangles.
