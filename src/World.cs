@@ -34,11 +34,11 @@ public class World : MonoBehaviour
 	/// </summary>
 	private static readonly Rect cordon = GUIHelper.Inset(bounds, -300);
 	
+	public static float timeScale = 1;
+
 	/// <summary>
 	/// The instance is set in OnEnable and is null while the object is disabled.
 	/// </summary>
-	public static float timeScale = 1;
-
 	private static World instance = null;
 	public BattleMission unboundBattle;
 	public GameObject target;
@@ -91,8 +91,6 @@ public class World : MonoBehaviour
 		
 		if(Game.Effects == false)
 		{
-			// Leaving the player's target makes World's position a horizontal copy of it, with y
-			// kept at 0.
 			audio.volume = 0;
 		}
 	}//Start
@@ -122,6 +120,7 @@ public class World : MonoBehaviour
 	{	
 		if(targetTransform)
 		{
+			// World's position is a horizontal copy of the player's target, with y kept at 0.
 			Vector3 pos = targetTransform.position;
 			pos.y = 0;
 			myTransform.position = pos;
