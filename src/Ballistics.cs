@@ -15,8 +15,7 @@ public static class Ballistics {
 	public static float GetSpeed(float distance, float angleDeg) {
 		float angleRad = 2*angleDeg*Mathf.Deg2Rad;
 		float sin = Mathf.Sin(angleRad);
-		float speed = Mathf.Sqrt(distance*Physics.gravity.magnitude/(sin*2));
-		return speed;
+		return Mathf.Sqrt(distance*Physics.gravity.magnitude/(sin*2));
 	}
 
 	/// <summary>

@@ -108,9 +108,8 @@ public class Controller : MonoBehaviour
 		float r = Screen.height / 640.0f;
 		// This turns viewport fractions into virtual GUI units. For example, (1,1) on a 960×640
 		// screen gives (960, 640).
-		Vector2 pos = new Vector2(Screen.width * x / r,
-		                          Screen.height * y / r);
-		return pos;
+		return new Vector2(Screen.width * x / r,
+		                   Screen.height * y / r);
 	}
 
 	public static void GuiProgress(Rect rect, float value, Texture tex) {

@@ -76,9 +76,7 @@ public class ControllerMap : MonoBehaviour {
 		
 		// Screen y grows downward, so world z is flipped; z at the top edge of bounds maps to y =
 		// 0.
-		Vector2 pos = new Vector2(sp.x * Screen.width / bs.x, Screen.height - sp.y * Screen.height / bs.y);
-		
-		return pos;
+		return new Vector2(sp.x * Screen.width / bs.x, Screen.height - sp.y * Screen.height / bs.y);
 		
 	}
 	

@@ -38,10 +38,9 @@ public class ControllerMarket : MonoBehaviour {
 		}
 		
 		public void Buy() {
-			int newDelta = delta + 10;
 			// Buy has no limit of its own; drawGood checks cargo space and money before calling
 			// it.
-			delta = newDelta;	
+			delta += 10;
 		}
 	};
 	

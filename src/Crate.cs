@@ -40,7 +40,6 @@ public class Crate : MonoBehaviour
 	
 	IEnumerator deepAction (float waitTime)
 	{
-		float lifeTime = 0;
 		var trans = transform;
 		
 		SetCollider (true);
@@ -50,7 +49,6 @@ public class Crate : MonoBehaviour
 			if( waterline < -3) {
 				Destroy (gameObject);
 			}
-			lifeTime += Time.deltaTime;
 			var angle = Time.timeSinceLevelLoad + trans.position.x;
 			var pos = trans.position;
 			pos.y = Mathf.Sin (angle) * 0.3f + waterline;

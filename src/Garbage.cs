@@ -21,7 +21,6 @@ public class Garbage : Cinematic
 	IEnumerator deepAction (float waitTime)
 	{
 		isFloating = true;
-		float lifeTime = 0;
 		var trans = transform;
 		yield return new WaitForSeconds (waitTime);
 		while (true) {
@@ -30,7 +29,6 @@ public class Garbage : Cinematic
 			if( waterline < -3) {
 				Destroy (gameObject);
 			}
-			lifeTime += Time.deltaTime;
 			var angle = Time.timeSinceLevelLoad + trans.position.x;
 			var pos = trans.position;
 			pos.y = Mathf.Sin (angle) * 0.3f + waterline;

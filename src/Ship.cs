@@ -145,11 +145,9 @@ public class Ship : Target {
 	
 	IEnumerator stopAction() {
 		yield return new WaitForSeconds(0.1f);
-		float lifeTime = 0;
 		Transform trans = transform;
 		while (true) {
 			currentSpeed = Mathf.SmoothDamp(currentSpeed, 0, ref currentSpeedSpeed, 1);
-			lifeTime += Time.deltaTime * 0.25f;
 			// Adding position.x desynchronises bobbing between ships.
 			float angle = Time.timeSinceLevelLoad+trans.position.x;
 			Vector3 pos = trans.position;
