@@ -22,7 +22,7 @@ public static class Ballistics {
 	/// Horizontal speed is fixed, and the vertical part is g·t/2 scaled by 0.8. For 50 units at
 	/// speed 25, t is 2 and the upward speed about 7.8.
 	/// </summary>
-	public static Vector3 Velocity2(Vector3 source, Vector3 target, float speed) {
+	public static Vector3 Velocity(Vector3 source, Vector3 target, float speed) {
 		Vector3 direction = target - source;
 		direction.y = 0;
 		float t = direction.magnitude/speed;

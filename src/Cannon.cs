@@ -21,7 +21,7 @@ public class Cannon : MonoBehaviour {
 		if (!myTransform) {
 			myTransform = transform;
 		}
-		Vector3 v = Ballistics.Velocity2(myTransform.position, point, speed);
+		Vector3 v = Ballistics.Velocity(myTransform.position, point, speed);
 		myTransform.rotation = Quaternion.LookRotation(v);
 		CannonBall ball = (CannonBall)Instantiate(cannonBall, myTransform.position, Quaternion.identity);
 		ball.velocity = v;

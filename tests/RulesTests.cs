@@ -9,7 +9,7 @@ public class RulesTests
 	{
 		Assert.Equal(15.62f, global::Ballistics.GetDistance(25, 10), 2);
 		Assert.Equal(10, global::Ballistics.GetSpeed(global::Ballistics.GetDistance(25, 10), 25), 3);
-		Vector3 v = global::Ballistics.Velocity2(Vector3.zero, new Vector3(50, 3, 0), 25);
+		Vector3 v = global::Ballistics.Velocity(Vector3.zero, new Vector3(50, 3, 0), 25);
 		Assert.Equal(new[] { 25, 7.848f, 0 }, new[] { v.x, (float)System.Math.Round(v.y, 3), v.z });
 
 		Vector3 hit = global::Ballistics.GetCollision(new Vector3(10, 0, 0), new Vector3(0, 0, 1), Vector3.zero, 5);
