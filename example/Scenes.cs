@@ -20,11 +20,12 @@ public static class Scenes
 			}
 		}
 		// balls meet water, targets and balls; triggers meet targets; references meet the activator
-		Physics.IgnoreLayerCollision(12, 4, false);
-		Physics.IgnoreLayerCollision(12, 9, false);
-		Physics.IgnoreLayerCollision(12, 12, false);
-		Physics.IgnoreLayerCollision(10, 9, false);
-		Physics.IgnoreLayerCollision(13, 14, false);
+		const int BALL_LAYER = 12;
+		Physics.IgnoreLayerCollision(BALL_LAYER, World.WATER_LAYER, false);
+		Physics.IgnoreLayerCollision(BALL_LAYER, World.TARGET_LAYER, false);
+		Physics.IgnoreLayerCollision(BALL_LAYER, BALL_LAYER, false);
+		Physics.IgnoreLayerCollision(World.PORT_LAYER, World.TARGET_LAYER, false);
+		Physics.IgnoreLayerCollision(World.REFERENCE_LAYER, World.ACTIVATOR_LAYER, false);
 
 		Host.Assets(() => {
 			GameObject game = new GameObject("Game");
@@ -157,8 +158,8 @@ public static class Scenes
 		controller.sourceMap = Prefab<ControllerMap>("map");
 		controller.sourcePort = Prefab<ControllerPort>("port");
 		ControllerMarket market = Prefab<ControllerMarket>("market");
-		market.textureGoods = new Texture[6];
-		for (int i = 0; i < 6; i++) {
+		market.textureGoods = new Texture[(int)Good.Last];
+		for (int i = 0; i < market.textureGoods.Length; i++) {
 			market.textureGoods[i] = new Texture { name = ((Good)i).ToString() };
 		}
 		controller.sourceMarket = market;
@@ -181,7 +182,7 @@ public static class Scenes
 	static Water MakeWater(GameObject world)
 	{
 		GameObject go = Child(world, "water", Vector3.zero);
-		go.layer = 4;
+		go.layer = World.WATER_LAYER;
 		Water water = go.AddComponent<Water>();
 		Mesh quad = go.AddComponent<MeshFilter>().mesh;
 		quad.vertices = new[] { new Vector3(-500, 0, -500), new Vector3(500, 0, -500), new Vector3(500, 0, 500), new Vector3(-500, 0, 500) };
@@ -227,7 +228,7 @@ public static class Scenes
 	static void MakeIsland(Vector3 position)
 	{
 		GameObject island = new GameObject("Island");
-		island.layer = 8;
+		island.layer = World.ISLAND_LAYER;
 		island.transform.position = position;
 		BoxCollider box = island.AddComponent<BoxCollider>();
 		box.size = new Vector3(40, 10, 40);

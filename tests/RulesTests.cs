@@ -128,7 +128,7 @@ public class RulesTests
 	{
 		ControllerMarket market = new GameObject().AddComponent<ControllerMarket>();
 		foreach (Vector3 pos in new[] { Vector3.zero, new Vector3(300, 0, 0), new Vector3(-900, 40, 500) }) {
-			for (int i = 0; i < 6; i++) {
+			for (int i = 0; i < (int)Good.Last; i++) {
 				int price = market.GetGoodPrice((Good)i, pos);
 				float basePrice = i * 30 + 30;
 				Assert.Equal(0, price % 10);
