@@ -47,7 +47,7 @@ public class PortTests
 		int fish = market.GetGoodPrice(Good.Fish, ship.transform.position);
 		int coffee = market.GetGoodPrice(Good.Coffee, ship.transform.position);
 		Assert.Equal("$" + fish, Label(350, 150));
-		int affordable = Enumerable.Range(0, 6).Count(i => 10 * market.GetGoodPrice((Good)i, ship.transform.position) <= 1000);
+		int affordable = Enumerable.Range(0, (int)Good.Last).Count(i => 10 * market.GetGoodPrice((Good)i, ship.transform.position) <= 1000);
 		Assert.Equal(affordable, Host.Drawn.Count(d => d.text == "textureUp"));
 
 		Play.Tap("textureUp");
